@@ -37,6 +37,7 @@ public class CoinDotScript : MonoBehaviour
         // second pays out.
         if (col.transform.tag == "Player" && hits + 1 == hitsNeeded)
         {
+            hits += 1f;
             GameManager.AddCoins(money);
 
             sr.color = endColor;
@@ -54,8 +55,8 @@ public class CoinDotScript : MonoBehaviour
         }
         else if(col.transform.tag == "Player")
         {
-            // Later hits after the payout also take this branch, because hits + 1 no longer equals
-            // hitsNeeded.
+            // Hits after the payout also take this branch, since hits + 1 is then past hitsNeeded,
+            // so they pay nothing.
             hits += 1f;
 
             // Colour moves toward endColor by hits/hitsNeeded, e.g. halfway after one of two hits.

@@ -139,6 +139,8 @@ public class GameManager : MonoBehaviour
         // circleHolder must be found before dots are parented to it.
         GenerateDots();
         am = GetComponent<AdManager>();
+        // Skin entries are built while "PanelStore" is still active; StartPanelStore hides it.
+        StartStoreSkins();
         // Must run before UpdateUI below, which reads each item's parent set by the store.
         StartPanelStore();
 
