@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// A power-up (owned for one round) or an upgrade (bought level by level) in the store; the scene
@@ -34,10 +35,17 @@ public class Item
         GameManager.gm.UpdateUI();
     }
 
-    // End has just cleared owned, so the store offers the power-up again.
+    // End has just cleared owned, so the store offers the power-up again. The money text is left
+    // alone: End counts it up on screen.
     public void OnRoundEnd()
     {
-        GameManager.gm.UpdateUI();
+        if (!upgradeable)
+        {
+            parent.transform.FindChild("ButtonBuyCoins").GetComponentInChildren<Text>().text = "$" + costCoins;
+            parent.transform.FindChild("ButtonBuyCoins").GetComponent<Button>().interactable = costCoins <= GameManager.money;
+            parent.transform.FindChild("ButtonBuyGems").GetComponentInChildren<Text>().text = costGems + " Gems";
+            parent.transform.FindChild("ButtonBuyGems").GetComponent<Button>().interactable = costGems <= GameManager.gems;
+        }
     }
 
     // Takes back what SaveAndLoad stored; GameManager.Start's UpdateUI then shows it on the entry.

@@ -84,19 +84,20 @@ namespace UnityEngine
             }
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (!mb.started && mb.Alive)
+                Begin(mb);
+            }
+            foreach (MonoBehaviour mb in Behaviours())
+            {
+                if (mb.started)
                 {
-                    mb.started = true;
-                    Send(mb, "Start");
+                    Send(mb, "FixedUpdate");
                 }
             }
-            foreach (MonoBehaviour mb in Behaviours())
-            {
-                Send(mb, "FixedUpdate");
-            }
             Physics2D.Step(Time.deltaTime);
+            // What the physics step made starts before its first Update.
             foreach (MonoBehaviour mb in Behaviours())
             {
+                Begin(mb);
                 Send(mb, "Update");
             }
             foreach (Routine r in routines.ToArray())
@@ -121,6 +122,20 @@ namespace UnityEngine
             Input.Clear();
             Time.time += Time.deltaTime;
             frame++;
+        }
+
+        static void Begin(MonoBehaviour mb)
+        {
+            if (!mb.awoken)
+            {
+                mb.awoken = true;
+                Send(mb, "Awake");
+            }
+            if (!mb.started && mb.Alive)
+            {
+                mb.started = true;
+                Send(mb, "Start");
+            }
         }
 
         static void Remove(Object obj)

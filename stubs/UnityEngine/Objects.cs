@@ -58,7 +58,7 @@ namespace UnityEngine
         public string tag = "Untagged";
         public Transform transform;
         [NonSerialized] internal bool prefab;
-        internal bool activeSelf = true;
+        public bool activeSelf { get; internal set; } = true;
         internal readonly List<Component> components = new List<Component>();
 
         public GameObject(string name = "GameObject", params Type[] components)
