@@ -112,8 +112,8 @@ public class StoreTests
         // The camera's 1280 x 720 gradient, cut to its centred square, cropped by the zoom to
         // columns 460..819 and rows 180..539, then scaled: pixel 25 lies 25 * 359 / 49 into it.
         Color middle = photo.GetPixel(25, 25);
-        Assert.Equal((460f + 25f * 359f / 49f) / 1279f, middle.r, 3);
-        Assert.Equal((180f + 25f * 359f / 49f) / 719f, middle.g, 3);
+        Assert.Equal((460f + 25f * 359f / 49f) / 1279f, middle.r, 5);
+        Assert.Equal((180f + 25f * 359f / 49f) / 719f, middle.g, 5);
         Assert.Equal(0.8f, middle.b, 3);
         Assert.Equal(own.spriteInGame, Play.Ball.GetComponent<SpriteRenderer>().sprite);
     }

@@ -51,7 +51,6 @@ namespace UnityEngine
         public Collider2D collider;
 
         public Transform transform => collider.transform;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public class PhysicsMaterial2D : Object

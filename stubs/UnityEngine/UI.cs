@@ -81,8 +81,7 @@ namespace UnityEngine.EventSystems
 {
     public enum EventTriggerType
     {
-        PointerDown,
-        PointerUp
+        PointerDown
     }
 
     public class BaseEventData

@@ -21,7 +21,6 @@ namespace UnityEngine
         public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-        public override string ToString() => "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")";
     }
 
     public struct Vector3
@@ -53,8 +52,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
-
-        public override string ToString() => "(" + x.ToString("F2") + ", " + y.ToString("F2") + ", " + z.ToString("F2") + ")";
     }
 
     public struct Quaternion
@@ -110,7 +107,6 @@ namespace UnityEngine
         public static bool operator !=(Color a, Color b) => !(a == b);
         public override bool Equals(object o) => o is Color c && c == this;
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")";
     }
 
     public struct Rect
@@ -141,9 +137,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random();
+        static readonly System.Random random = new System.Random();
 
-        public static void InitState(int seed) { random = new System.Random(seed); }
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
         // The int form leaves out its upper bound.
         public static int Range(int min, int max) => max <= min ? min : random.Next(min, max);
