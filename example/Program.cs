@@ -21,7 +21,7 @@ public static class Program
         GameObject firstBall = GameObject.FindGameObjectWithTag("Player");
         Console.WriteLine("Jump: the ball drops.");
         Input.buttonsDown.Add("Jump");
-        string moneyAdd = null;
+        string moneyAdd = Text("TextMoneyAdd");
         for (int frame = 0; frame < 6000 && (firstBall || !GameObject.FindGameObjectWithTag("Player")); frame++)
         {
             Engine.RunFrames(1);
