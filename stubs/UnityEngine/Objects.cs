@@ -76,7 +76,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && Alive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal bool InScene => transform.parent == null ? !prefab : transform.parent.gameObject.InScene;
 
@@ -205,7 +204,6 @@ namespace UnityEngine
 
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
-        public string name => gameObject.name;
 
         public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() where T : Component => gameObject.GetComponentInChildren<T>();
