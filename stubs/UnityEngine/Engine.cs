@@ -33,7 +33,6 @@ namespace UnityEngine
             PlayerPrefs.Reload();
             Time.time = 0f;
             frame = 0;
-            Physics2D.gravity = new Vector2(0f, -9.81f);
             AudioListener.volume = 1f;
             Input.Clear();
         }
@@ -58,7 +57,7 @@ namespace UnityEngine
             var list = new List<MonoBehaviour>();
             foreach (GameObject go in objects.ToArray())
             {
-                if (go.InScene && go.activeInHierarchy)
+                if (go.InPlay)
                 {
                     foreach (Component c in go.components.ToArray())
                     {
@@ -74,13 +73,10 @@ namespace UnityEngine
 
         static void RunFrame()
         {
+            // Every Awake of a loaded scene comes before its first Start.
             foreach (MonoBehaviour mb in Behaviours())
             {
-                if (!mb.awoken)
-                {
-                    mb.awoken = true;
-                    Send(mb, "Awake");
-                }
+                Wake(mb);
             }
             foreach (MonoBehaviour mb in Behaviours())
             {
@@ -124,13 +120,18 @@ namespace UnityEngine
             frame++;
         }
 
-        static void Begin(MonoBehaviour mb)
+        static void Wake(MonoBehaviour mb)
         {
             if (!mb.awoken)
             {
                 mb.awoken = true;
                 Send(mb, "Awake");
             }
+        }
+
+        static void Begin(MonoBehaviour mb)
+        {
+            Wake(mb);
             if (!mb.started && mb.Alive)
             {
                 mb.started = true;

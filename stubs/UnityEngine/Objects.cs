@@ -70,7 +70,7 @@ namespace UnityEngine
             {
                 if (type != typeof(RectTransform))
                 {
-                    Attach((Component)Activator.CreateInstance(type, true));
+                    Add(type);
                 }
             }
             Engine.objects.Add(this);
@@ -78,10 +78,14 @@ namespace UnityEngine
 
         public bool activeInHierarchy => activeSelf && Alive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal bool InScene => transform.parent == null ? !prefab : transform.parent.gameObject.InScene;
+        // What the engine finds, updates and simulates.
+        internal bool InPlay => InScene && activeInHierarchy;
 
         public void SetActive(bool value) { activeSelf = value; }
 
-        public T AddComponent<T>() where T : Component => (T)Attach((Component)Activator.CreateInstance(typeof(T), true));
+        public T AddComponent<T>() where T : Component => (T)Add(typeof(T));
+
+        Component Add(Type type) => Attach((Component)Activator.CreateInstance(type, true));
 
         Component Attach(Component c)
         {
@@ -131,21 +135,19 @@ namespace UnityEngine
             }
         }
 
-        static bool Found(GameObject go) => go.InScene && go.activeInHierarchy;
-
         public static GameObject Find(string name)
         {
-            return Engine.objects.Find(go => go.name == name && Found(go));
+            return Engine.objects.Find(go => go.name == name && go.InPlay);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)
         {
-            return Engine.objects.Find(go => go.tag == tag && Found(go));
+            return Engine.objects.Find(go => go.tag == tag && go.InPlay);
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
-            return Engine.objects.FindAll(go => go.tag == tag && Found(go)).ToArray();
+            return Engine.objects.FindAll(go => go.tag == tag && go.InPlay).ToArray();
         }
 
         // Copies the object with its children and their components' serialized fields; references
@@ -183,7 +185,7 @@ namespace UnityEngine
             {
                 if (c != source.transform && c.Alive)
                 {
-                    Component n = copy.Attach((Component)Activator.CreateInstance(c.GetType(), true));
+                    Component n = copy.Add(c.GetType());
                     map[c] = n;
                     pairs.Add((c, n));
                 }

@@ -62,7 +62,11 @@ namespace UnityEngine
         public static Vector2 gravity = new Vector2(0f, -9.81f);
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        internal static void Reset() { touching.Clear(); }
+        internal static void Reset()
+        {
+            touching.Clear();
+            gravity = new Vector2(0f, -9.81f);
+        }
 
         static List<T> InScene<T>() where T : Component
         {
@@ -70,7 +74,7 @@ namespace UnityEngine
             foreach (GameObject go in Engine.objects)
             {
                 T c = go.GetComponent<T>();
-                if (c != null && go.InScene && go.activeInHierarchy && (!(c is Behaviour b) || b.enabled))
+                if (c != null && go.InPlay && (!(c is Behaviour b) || b.enabled))
                 {
                     list.Add(c);
                 }
@@ -97,13 +101,14 @@ namespace UnityEngine
                 rb.transform.position = rb.transform.position + (Vector3)(rb.velocity * dt);
             }
             List<Collider2D> colliders = InScene<Collider2D>();
+            List<Rigidbody2D> bodies = colliders.ConvertAll(c => c.attachedRigidbody);
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     if ((ra == null && rb == null) || ra == rb)
                     {
                         continue;
