@@ -51,7 +51,7 @@ public class Item
     // Takes back what SaveAndLoad stored; GameManager.Start's UpdateUI then shows it on the entry.
     public void LoadAfterUI()
     {
-        level = PlayerPrefs.GetInt("item." + name + ".level", level);
-        owned = PlayerPrefs.GetInt("item." + name + ".owned", owned ? 1 : 0) == 1;
+        level = PlayerPrefs.GetInt(SaveAndLoad.Key("item", name, "level"), level);
+        owned = PlayerPrefs.GetInt(SaveAndLoad.Key("item", name, "owned"), owned ? 1 : 0) == 1;
     }
 }

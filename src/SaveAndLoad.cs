@@ -24,7 +24,7 @@ public class SaveAndLoad : MonoBehaviour
         gm.skinInUse = PlayerPrefs.GetInt("skinInUse", gm.skinInUse);
         foreach (var skin in gm.skins)
         {
-            skin.owned = PlayerPrefs.GetInt("skin." + skin.name + ".owned", skin.owned ? 1 : 0) == 1;
+            skin.owned = PlayerPrefs.GetInt(Key("skin", skin.name, "owned"), skin.owned ? 1 : 0) == 1;
         }
     }
 
@@ -38,13 +38,19 @@ public class SaveAndLoad : MonoBehaviour
         PlayerPrefs.SetInt("skinInUse", gm.skinInUse);
         foreach (var skin in gm.skins)
         {
-            PlayerPrefs.SetInt("skin." + skin.name + ".owned", skin.owned ? 1 : 0);
+            PlayerPrefs.SetInt(Key("skin", skin.name, "owned"), skin.owned ? 1 : 0);
         }
         foreach (var item in gm.items)
         {
-            PlayerPrefs.SetInt("item." + item.name + ".level", item.level);
-            PlayerPrefs.SetInt("item." + item.name + ".owned", item.owned ? 1 : 0);
+            PlayerPrefs.SetInt(Key("item", item.name, "level"), item.level);
+            PlayerPrefs.SetInt(Key("item", item.name, "owned"), item.owned ? 1 : 0);
         }
         PlayerPrefs.Save();
+    }
+
+    // The key of a skin's or an item's saved value; Item.LoadAfterUI reads with it too.
+    public static string Key(string kind, string name, string value)
+    {
+        return kind + "." + name + "." + value;
     }
 }
