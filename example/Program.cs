@@ -2,7 +2,6 @@
 // and prints what the screen's texts show. The console log comes in between.
 using System;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,11 +10,7 @@ public static class Program
     public static void Main()
     {
         GameManager gm = Scene.Load();
-        for (int i = 0; i < 1000 && GameManager.time == 0 && gm.buttonGems.interactable; i++)
-        {
-            Engine.RunFrames(1);
-            Thread.Sleep(10);
-        }
+        Scene.WaitForTime(gm);
         PrintScreen(gm, "At the start");
 
         GameObject firstBall = GameObject.FindGameObjectWithTag("Player");

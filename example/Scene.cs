@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -124,6 +125,16 @@ public static class Scene
         delete.gameObject.AddComponent<ButtonCountDown>().baseObject = deletePanel;
         delete.onClick.AddListener(delete.GetComponent<ButtonCountDown>().Stop);
         return gm;
+    }
+
+    // Runs frames until the server time is in, or its request failed and the gems button is locked.
+    public static void WaitForTime(GameManager gm)
+    {
+        for (int i = 0; i < 1000 && GameManager.time == 0 && gm.buttonGems.interactable; i++)
+        {
+            Engine.RunFrames(1);
+            Thread.Sleep(10);
+        }
     }
 
     // A player's click: a locked button does nothing.

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -56,14 +55,5 @@ static class Play
             Engine.RunFrames(1);
         }
         Assert.True(!ball && Ball);
-    }
-
-    public static void WaitForTime(GameManager gm)
-    {
-        for (int i = 0; i < 2000 && GameManager.time == 0 && gm.buttonGems.interactable; i++)
-        {
-            Engine.RunFrames(1);
-            Thread.Sleep(5);
-        }
     }
 }

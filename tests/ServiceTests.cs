@@ -9,12 +9,12 @@ public class ServiceTests
     public void ServerTimeIsReadOrTheGemsButtonIsLocked()
     {
         GameManager gm = Play.Load();
-        Play.WaitForTime(gm);
+        Scene.WaitForTime(gm);
         Assert.InRange(GameManager.time, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 5, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         Assert.True(gm.buttonGems.interactable);
 
         gm = Play.Load(server: false);
-        Play.WaitForTime(gm);
+        Scene.WaitForTime(gm);
         Assert.Equal(0, GameManager.time);
         Assert.False(gm.buttonGems.interactable);
     }
@@ -23,7 +23,7 @@ public class ServiceTests
     public void RewardedAdGivesAGemOnceAnHour()
     {
         GameManager gm = Play.Load();
-        Play.WaitForTime(gm);
+        Scene.WaitForTime(gm);
         AdManager am = gm.GetComponent<AdManager>();
         am.lastAdTime = GameManager.exactTime - 3700;
         am.ShowRewardedAd();
