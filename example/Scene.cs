@@ -24,7 +24,6 @@ public static class Scene
 
         GameObject particle = Prefab("CoinParticle", typeof(CoinParticleScript), typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(CircleCollider2D));
         particle.GetComponent<CoinParticleScript>().sound = sound;
-        particle.GetComponent<CoinParticleScript>().fadeTime = 0.05f;
         Circle(particle, 0.1f, true);
 
         GameObject coin = Prefab("Coin", typeof(CircleCollider2D), typeof(CoinScript), typeof(SpriteRenderer));

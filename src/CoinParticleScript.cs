@@ -31,9 +31,9 @@ public class CoinParticleScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Colour eases toward transparent yellow each frame; the object is destroyed once alpha
-        // falls below 0.05.
-        sr.color = Color.Lerp(sr.color, new Color(1f, 1f, 0f, 0f), fadeTime);
+        // Colour eases toward transparent yellow, fadeTime share per second; the object is
+        // destroyed once alpha falls below 0.05.
+        sr.color = Color.Lerp(sr.color, new Color(1f, 1f, 0f, 0f), fadeTime * Time.deltaTime);
         if(sr.color.a < 0.05f)
         {
             Destroy(this.gameObject);

@@ -9,6 +9,7 @@ public class CoinScript : MonoBehaviour
 
     public GameObject sound;
     public GameObject text;
+    bool collected;
 
     // Start is called before the first frame update
     void Start()
@@ -21,14 +22,15 @@ public class CoinScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Pays out on the first frame of overlap; the object is destroyed in the same call, so it pays
-    /// only once.
+    /// Pays out on the first overlap. Destroy takes effect only at the frame's end, so collected
+    /// keeps further calls before then from paying again.
     /// </summary>
     void OnTriggerStay2D(Collider2D col)
     {
         
-        if(col.tag == "Player")
+        if(col.tag == "Player" && !collected)
         {
+            collected = true;
             GameManager.AddCoins(money);
             // The sound is a separate object so it keeps playing after the coin is destroyed.
             GameObject coinSound = Instantiate(sound, transform.position, Quaternion.identity);

@@ -169,7 +169,7 @@ public class GameManager : MonoBehaviour
             panelCamera.transform.rotation = Quaternion.identity * Quaternion.AngleAxis(-webCamTexture.videoRotationAngle, Vector3.forward);
             if (webCamTexture.videoVerticallyMirrored)
             {
-                panelCamera.transform.rotation = Quaternion.Euler(0, 0, 180);
+                panelCamera.transform.rotation *= Quaternion.Euler(0, 0, 180);
             }
         }
 
@@ -1034,8 +1034,8 @@ public class GameManager : MonoBehaviour
             entry3.callback.AddListener((data) => { UseSkin(id, 0); });
             trigger3.triggers.Add(entry3);
             skins[i].useButton = newStoreItem.transform.FindChild("ButtonUse").GetComponent<Button>();
-            // For the own-photo skin, the gems button is rewired to open the camera once the skin
-            // is owned, instead of buying.
+            // For the own-photo skin, the gems button buys it with gems, and opens the camera once
+            // the skin is owned.
             if (skins[i].name == "OwnSkin")
             {
                 trigger2.triggers.Clear();
@@ -1057,6 +1057,10 @@ public class GameManager : MonoBehaviour
         {
             StartCamera();
         }
+        else
+        {
+            UseSkin(i, 1);
+        }
     }
 
     void SkinButtonUp()
@@ -1075,7 +1079,9 @@ public class GameManager : MonoBehaviour
         // Starts as a square the width of the screen.
         rect.sizeDelta = new Vector2(Screen.width, Screen.width);
         panelTakePicture.SetActive(true);
-        // Always opens the first camera; SwitchCamera cycles through the others.
+        // Always opens the first camera; SwitchCamera cycles through the others. The last feed is
+        // released first.
+        Destroy(webCamTexture);
         webCamTexture = new WebCamTexture(WebCamTexture.devices[0].name, 1000, 1000, 30);
         webCamTexture.Play();
         if (webCamTexture.height < webCamTexture.width)
@@ -1105,8 +1111,10 @@ public class GameManager : MonoBehaviour
                     newTex.SetPixel(j, i, tempTex.GetPixel(j + (tempTex.width - tempTex.height) / 2, i));
                 }
             }
+            Destroy(tempTex);
             tempTex = newTex;
         }
+        Destroy(image);
         image = tempTex;
     }
 

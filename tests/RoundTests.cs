@@ -115,6 +115,10 @@ public class RoundTests
     public void CoinPaysOnceWithSoundAndText()
     {
         GameManager gm = Play.Load();
+        // A second collider on the ball touches the coin in the same physics step.
+        var part = new GameObject("BallPart", typeof(CircleCollider2D));
+        part.tag = "Player";
+        part.transform.SetParent(Play.Ball.transform, false);
         GameObject coin = Object.Instantiate(gm.coin, Play.Ball.transform.position, Quaternion.identity);
         Engine.RunFrames(5);
         Assert.Equal(100, GameManager.moneyAdd);

@@ -92,7 +92,11 @@ public class StoreTests
     {
         GameManager gm = Play.Load();
         Skin own = gm.skins[2];
-        own.owned = true;
+        GameManager.gems = 10;
+        Scene.Press(Play.Child(own.parent, "ButtonBuyGems"));
+        Assert.True(own.owned);
+        Assert.Equal(0, GameManager.gems);
+        Assert.False(gm.panelTakePicture.activeSelf);
         Scene.Press(Play.Child(own.parent, "ButtonBuyGems"));
         Assert.True(gm.panelTakePicture.activeSelf);
         gm.SwitchCamera();
