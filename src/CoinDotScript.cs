@@ -60,14 +60,14 @@ public class CoinDotScript : MonoBehaviour
             hits += 1f;
 
             // Colour moves toward endColor by hits/hitsNeeded, e.g. halfway after one of two hits.
-            sr.color = Color.Lerp(startColor, endColor, hits/(float)hitsNeeded);
+            sr.color = Color.Lerp(startColor, endColor, hits/hitsNeeded);
 
             GameObject bonusSound = Instantiate(sound, transform.position, Quaternion.identity);
             bonusSound.GetComponent<AudioSource>().clip = GameManager.gm.skins[GameManager.gm.skinInUse].sounds.coinDotHit;
             // Pitch rises from coinDotPitchStart by twice the hit share of the gap to 1; with
             // start 0.5 and one of two hits it reaches 1.0.
             bonusSound.GetComponent<AudioSource>().pitch = GameManager.gm.skins[GameManager.gm.skinInUse].sounds.coinDotPitchStart
-                + (1- GameManager.gm.skins[GameManager.gm.skinInUse].sounds.coinDotPitchStart) * 2f / (float)hitsNeeded * (float)hits;
+                + (1- GameManager.gm.skins[GameManager.gm.skinInUse].sounds.coinDotPitchStart) * 2f / hitsNeeded * hits;
             bonusSound.GetComponent<AudioSource>().Play();
             // The sound object is removed once its clip has played through.
             Destroy(bonusSound, GameManager.gm.skins[GameManager.gm.skinInUse].sounds.coinDotHit.length);
@@ -82,7 +82,7 @@ public class CoinDotScript : MonoBehaviour
     {
         for(int i = 0; i < numOfCoins; i++)
         {
-            GameObject coin = Instantiate(coinParticle, this.transform.position, coinParticle.transform.rotation);
+            Instantiate(coinParticle, this.transform.position, coinParticle.transform.rotation);
             yield return new WaitForSeconds(timeBetweenCoinSpawns);
         }
     }

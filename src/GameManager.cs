@@ -166,7 +166,7 @@ public class GameManager : MonoBehaviour
         if (webCamTexture && webCamTexture.isPlaying)
         {
             // Counter-rotates the preview by the feed's reported rotation.
-            panelCamera.transform.rotation = Quaternion.identity * Quaternion.AngleAxis(-webCamTexture.videoRotationAngle, Vector3.forward);
+            panelCamera.transform.rotation = Quaternion.AngleAxis(-webCamTexture.videoRotationAngle, Vector3.forward);
             if (webCamTexture.videoVerticallyMirrored)
             {
                 panelCamera.transform.rotation *= Quaternion.Euler(0, 0, 180);
@@ -273,7 +273,7 @@ public class GameManager : MonoBehaviour
 
                         uIHidden = true;
 
-                        GameObject tempSoundObj = Instantiate(sound, transform.position, Quaternion.identity) as GameObject;
+                        GameObject tempSoundObj = Instantiate(sound, transform.position, Quaternion.identity);
                         tempSoundObj.GetComponent<AudioSource>().clip = skins[skinInUse].sounds.startSound;
                         tempSoundObj.GetComponent<AudioSource>().Play();
                         Destroy(tempSoundObj, skins[skinInUse].sounds.startSound.length);
@@ -297,12 +297,6 @@ public class GameManager : MonoBehaviour
                 // there is no steering. items must hold at least three entries.
                 Physics2D.gravity = new Vector2(useAngle * items[2].upgradeFactor * items[2].level, Physics2D.gravity.y);
             }
-            Vector3 moveVector = Vector3.zero;
-            moveVector.x = -Input.acceleration.y;
-            moveVector.z = Input.acceleration.x;
-
-            if (moveVector.sqrMagnitude > 1)
-                moveVector.Normalize();
         }
 
         // Server seconds read once at startup plus seconds since the game started. If GetTime
@@ -409,7 +403,7 @@ public class GameManager : MonoBehaviour
             {
                 if (useGen > 0)
                 {
-                    GameObject newC = Instantiate(coin, new Vector3(width1 + UnityEngine.Random.Range(randomXMin, randomXMax), height + UnityEngine.Random.Range(randomYMin, randomYMax), 0), coin.transform.rotation) as GameObject;
+                    GameObject newC = Instantiate(coin, new Vector3(width1 + UnityEngine.Random.Range(randomXMin, randomXMax), height + UnityEngine.Random.Range(randomYMin, randomYMax), 0), coin.transform.rotation);
                     newC.transform.SetParent(CoinHolder);
                 }
             }
@@ -418,13 +412,13 @@ public class GameManager : MonoBehaviour
                 int one = UnityEngine.Random.Range(0, 2);
                 if (one == 0)
                 {
-                    GameObject newC = Instantiate(coin, new Vector3(width2 + UnityEngine.Random.Range(randomXMin, randomXMax), height + UnityEngine.Random.Range(randomYMin, randomYMax), 0), coin.transform.rotation) as GameObject;
+                    GameObject newC = Instantiate(coin, new Vector3(width2 + UnityEngine.Random.Range(randomXMin, randomXMax), height + UnityEngine.Random.Range(randomYMin, randomYMax), 0), coin.transform.rotation);
                     newC.transform.SetParent(CoinHolder);
                 }
                 int two = UnityEngine.Random.Range(0, 2);
                 if (two == 0)
                 {
-                    GameObject newC = Instantiate(coin, new Vector3(-width2 + UnityEngine.Random.Range(randomXMin, randomXMax), height + UnityEngine.Random.Range(randomYMin, randomYMax), 0), coin.transform.rotation) as GameObject;
+                    GameObject newC = Instantiate(coin, new Vector3(-width2 + UnityEngine.Random.Range(randomXMin, randomXMax), height + UnityEngine.Random.Range(randomYMin, randomYMax), 0), coin.transform.rotation);
                     newC.transform.SetParent(CoinHolder);
                 }
             }
@@ -457,7 +451,7 @@ public class GameManager : MonoBehaviour
         float posY = layer * offsetY + offsetY + 5f;
         if (layer == 1)
         {
-            GameObject newDot = Instantiate(dot, new Vector3(xPos21, posY, 0), dot.transform.rotation) as GameObject;
+            GameObject newDot = Instantiate(dot, new Vector3(xPos21, posY, 0), dot.transform.rotation);
             newDot.name = "dot";
             newDot.transform.SetParent(circleHolder);
             return;
@@ -478,49 +472,49 @@ public class GameManager : MonoBehaviour
                 // bound.
                 if (UnityEngine.Random.Range(0, dotCoins2Propability) == 0)
                 {
-                    newDot1 = Instantiate(dotCoins2, new Vector3(-xPos22, posY, 0), dotCoins2.transform.rotation) as GameObject;
+                    newDot1 = Instantiate(dotCoins2, new Vector3(-xPos22, posY, 0), dotCoins2.transform.rotation);
                 }
                 else
                 {
                     if (UnityEngine.Random.Range(0, dotCoinsPropability) == 0)
                     {
-                        newDot1 = Instantiate(dotCoins, new Vector3(-xPos22, posY, 0), dotCoins.transform.rotation) as GameObject;
+                        newDot1 = Instantiate(dotCoins, new Vector3(-xPos22, posY, 0), dotCoins.transform.rotation);
                     }
                     else
                     {
-                        newDot1 = Instantiate(dot, new Vector3(-xPos22, posY, 0), dot.transform.rotation) as GameObject;
+                        newDot1 = Instantiate(dot, new Vector3(-xPos22, posY, 0), dot.transform.rotation);
                         newDot1.name = "dot";
                     }
                 }
                 if (UnityEngine.Random.Range(0, dotCoins2Propability) == 0)
                 {
-                    newDot21 = Instantiate(dotCoins2, new Vector3(xPos21, posY, 0), dotCoins2.transform.rotation) as GameObject;
+                    newDot21 = Instantiate(dotCoins2, new Vector3(xPos21, posY, 0), dotCoins2.transform.rotation);
                 }
                 else
                 {
                     if (UnityEngine.Random.Range(0, dotCoinsPropability) == 0)
                     {
-                        newDot21 = Instantiate(dotCoins, new Vector3(xPos21, posY, 0), dotCoins.transform.rotation) as GameObject;
+                        newDot21 = Instantiate(dotCoins, new Vector3(xPos21, posY, 0), dotCoins.transform.rotation);
                     }
                     else
                     {
-                        newDot21 = Instantiate(dot, new Vector3(xPos21, posY, 0), dot.transform.rotation) as GameObject;
+                        newDot21 = Instantiate(dot, new Vector3(xPos21, posY, 0), dot.transform.rotation);
                         newDot21.name = "dot";
                     }
                 }
                 if (UnityEngine.Random.Range(0, dotCoins2Propability) == 0)
                 {
-                    newDot22 = Instantiate(dotCoins2, new Vector3(xPos22, posY, 0), dotCoins2.transform.rotation) as GameObject;
+                    newDot22 = Instantiate(dotCoins2, new Vector3(xPos22, posY, 0), dotCoins2.transform.rotation);
                 }
                 else
                 {
                     if (UnityEngine.Random.Range(0, dotCoinsPropability) == 0)
                     {
-                        newDot22 = Instantiate(dotCoins, new Vector3(xPos22, posY, 0), dotCoins.transform.rotation) as GameObject;
+                        newDot22 = Instantiate(dotCoins, new Vector3(xPos22, posY, 0), dotCoins.transform.rotation);
                     }
                     else
                     {
-                        newDot22 = Instantiate(dot, new Vector3(xPos22, posY, 0), dot.transform.rotation) as GameObject;
+                        newDot22 = Instantiate(dot, new Vector3(xPos22, posY, 0), dot.transform.rotation);
                         newDot22.name = "dot";
                     }
                 }
@@ -534,33 +528,33 @@ public class GameManager : MonoBehaviour
                 GameObject newDot2 = null;
                 if (UnityEngine.Random.Range(0, dotCoins2Propability) == 0)
                 {
-                    newDot1 = Instantiate(dotCoins2, new Vector3(xPos1, posY, 0), dotCoins2.transform.rotation) as GameObject;
+                    newDot1 = Instantiate(dotCoins2, new Vector3(xPos1, posY, 0), dotCoins2.transform.rotation);
                 }
                 else
                 {
                     if (UnityEngine.Random.Range(0, dotCoinsPropability) == 0)
                     {
-                        newDot1 = Instantiate(dotCoins, new Vector3(xPos1, posY, 0), dotCoins.transform.rotation) as GameObject;
+                        newDot1 = Instantiate(dotCoins, new Vector3(xPos1, posY, 0), dotCoins.transform.rotation);
                     }
                     else
                     {
-                        newDot1 = Instantiate(dot, new Vector3(xPos1, posY, 0), dot.transform.rotation) as GameObject;
+                        newDot1 = Instantiate(dot, new Vector3(xPos1, posY, 0), dot.transform.rotation);
                         newDot1.name = "dot";
                     }
                 }
                 if (UnityEngine.Random.Range(0, dotCoins2Propability) == 0)
                 {
-                    newDot2 = Instantiate(dotCoins2, new Vector3(-xPos1, posY, 0), dotCoins2.transform.rotation) as GameObject;
+                    newDot2 = Instantiate(dotCoins2, new Vector3(-xPos1, posY, 0), dotCoins2.transform.rotation);
                 }
                 else
                 {
                     if (UnityEngine.Random.Range(0, dotCoinsPropability) == 0)
                     {
-                        newDot2 = Instantiate(dotCoins, new Vector3(-xPos1, posY, 0), dotCoins.transform.rotation) as GameObject;
+                        newDot2 = Instantiate(dotCoins, new Vector3(-xPos1, posY, 0), dotCoins.transform.rotation);
                     }
                     else
                     {
-                        newDot2 = Instantiate(dot, new Vector3(-xPos1, posY, 0), dot.transform.rotation) as GameObject;
+                        newDot2 = Instantiate(dot, new Vector3(-xPos1, posY, 0), dot.transform.rotation);
                         newDot2.name = "dot";
                     }
                 }
@@ -935,7 +929,7 @@ public class GameManager : MonoBehaviour
                 // times one entry's height. The divisions only run with count of at least 1.
                 newT.anchorMin = new Vector2(0, (1 - (1f / countUpgrade)));
                 newT.anchorMax = new Vector2(1, 1);
-                newT.anchoredPosition = new Vector2(0, (((Screen.height / itemPercentFromScreenHeight))) * itemYPositionU);
+                newT.anchoredPosition = new Vector2(0, Screen.height / itemPercentFromScreenHeight * itemYPositionU);
                 newT.offsetMin = new Vector2(newT.offsetMin.x, (holderUpgradesRect.sizeDelta.y / countUpgrade) * -itemYPositionU);
                 newT.offsetMax = new Vector2(newT.offsetMax.x, newT.offsetMin.y);
                 newStoreItem.name = "Item (" + items[i].name + ":" + i + ")";
@@ -958,7 +952,7 @@ public class GameManager : MonoBehaviour
                 newStoreItem.transform.SetParent(holderItems.transform, true);
                 newT.anchorMin = new Vector2(0, (1 - (1f / countItem)));
                 newT.anchorMax = new Vector2(1, 1);
-                newT.anchoredPosition = new Vector2(0, (((Screen.height / itemPercentFromScreenHeight))) * itemYPositionI);
+                newT.anchoredPosition = new Vector2(0, Screen.height / itemPercentFromScreenHeight * itemYPositionI);
                 newT.offsetMin = new Vector2(newT.offsetMin.x, (holderItemsRect.sizeDelta.y / countItem) * -itemYPositionI);
                 newT.offsetMax = new Vector2(newT.offsetMax.x, newT.offsetMin.y);
                 newStoreItem.name = "Item (" + items[i].name + ":" + i + ")";
